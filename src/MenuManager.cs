@@ -697,6 +697,10 @@ public class MenuManager : Singleton<MenuManager>
 	void LerpLowPass(float val) {
 		lowPass.cutoffFrequency = val;
 	}
+	
+	void LerpDistance(float val) {
+		Camera.main.GetComponent<CameraController>().distance = val;
+	}
 
 	#endregion
 }

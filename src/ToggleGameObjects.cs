@@ -33,7 +33,7 @@ public class ToggleGameObjects : MonoBehaviour {
 					if(toggleChildren){
 						go.SetActive(false);
 					} else{
-						go.SetActive(true);
+						go.SetActive(false);
 					}
 				}
 			}
