@@ -31,7 +31,7 @@ namespace UnityEngine
 		internal static Vector3 mouse;
 		internal static string typed = "";
 
-		internal static void Clear() { held.Clear(); EndFrame(); }
+		internal static void Clear() { held.Clear(); mouse = Vector3.zero; EndFrame(); }
 		internal static void EndFrame() { down.Clear(); up.Clear(); typed = ""; }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }

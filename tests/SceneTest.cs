@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -42,26 +41,17 @@ public abstract class SceneTest : IDisposable
 		return source;
 	}
 
-	/// <summary>Sets a serialized field, as the engine does when it loads a scene.</summary>
-	protected static T Set<T>(T target, string field, object value)
+	protected static void Tap(KeyCode key)
 	{
-		Field(target.GetType(), field).SetValue(target, value);
-		return target;
+		Host.Press(key);
+		Host.Step();
+		Host.Release(key);
+		Host.Step();
 	}
 
-	protected static object Get(object target, string field)
+	protected static bool Shows(string text)
 	{
-		return Field(target.GetType(), field).GetValue(target);
-	}
-
-	static FieldInfo Field(Type type, string name)
-	{
-		for (; type != null; type = type.BaseType)
-		{
-			FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return f;
-		}
-		throw new ArgumentException(name);
+		return Host.Drawn.Exists(item => item.text == text && item.alpha > 0f);
 	}
 
 	protected static int Count(string text)
