@@ -78,6 +78,7 @@ public class AudioTests : SceneTest
 	{
 		Catalogue();
 		PlayerAudioSource source = Sound("Wind");
+		source.LoopAll(true);
 
 		source.FadeUpAll(1f, 0.8f);
 		Assert.True(source.AreAllPlaying());

@@ -38,7 +38,46 @@ public abstract class SceneTest : IDisposable
 	{
 		PlayerAudioSource source = (on ?? new GameObject(name)).AddComponent<PlayerAudioSource>();
 		source.CreateGroup();
+		source.LoopAll(false);
 		return source;
+	}
+
+	/// <summary>The fly as the Player, in a scene with no menu showing.</summary>
+	protected static FlyController Player(Vector3 position)
+	{
+		new GameObject("MenuManager").AddComponent<MenuManager>().enabled = false;
+		GameObject fly = new GameObject("Fly") { tag = "Player" };
+		fly.transform.position = position;
+		fly.AddComponent<Rigidbody>().useGravity = false;
+		fly.AddComponent<SphereCollider>();
+		return fly.AddComponent<FlyController>();
+	}
+
+	protected static GameObject Zone(string name, Vector3 position, float size)
+	{
+		GameObject zone = new GameObject(name);
+		zone.transform.position = position;
+		BoxCollider box = zone.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = Vector3.one * size;
+		return zone;
+	}
+
+	protected static GameObject Child(string name, GameObject parent, bool active = true)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = Vector3.zero;
+		child.SetActive(active);
+		return child;
+	}
+
+	protected static Camera MainCamera()
+	{
+		GameObject camera = new GameObject("Camera") { tag = "MainCamera" };
+		camera.AddComponent<CameraController>().target = null;
+		camera.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "BloomBlastFaster");
+		return camera.AddComponent<Camera>();
 	}
 
 	protected static void Tap(KeyCode key)
