@@ -70,11 +70,6 @@ namespace UnityEngine
 			N.Vector3 r = N.Vector3.Transform(new N.Vector3(v.x, v.y, v.z), q.Numerics);
 			return new Vector3(r.X, r.Y, r.Z);
 		}
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			return Mathf.Acos(Math.Min(1f, Math.Abs(N.Quaternion.Dot(a.Numerics, b.Numerics)))) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{

@@ -8,10 +8,10 @@ namespace UnityEngine
 {
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		public Vector3 velocity;
 		public float mass = 1f, drag;
 		public bool useGravity = true, isKinematic;
-		internal Vector3 force, torque;
+		internal Vector3 force, torque, spin;
 
 		public void AddForce(Vector3 force) { this.force += force; }
 		public void AddTorque(Vector3 torque) { this.torque += torque; }
@@ -31,9 +31,9 @@ namespace UnityEngine
 			{
 				velocity += ((useGravity ? Physics.gravity : Vector3.zero) + force / mass) * dt;
 				velocity *= Math.Max(0f, 1f - drag * dt);
-				angularVelocity += torque / mass * dt;
+				spin += torque / mass * dt;
 				transform.position += velocity * dt;
-				transform.rotation = Quaternion.Euler(angularVelocity.x * dt * Mathf.Rad2Deg, angularVelocity.y * dt * Mathf.Rad2Deg, angularVelocity.z * dt * Mathf.Rad2Deg) * transform.rotation;
+				transform.rotation = Quaternion.Euler(spin.x * dt * Mathf.Rad2Deg, spin.y * dt * Mathf.Rad2Deg, spin.z * dt * Mathf.Rad2Deg) * transform.rotation;
 			}
 			force = torque = Vector3.zero;
 		}
@@ -70,7 +70,7 @@ namespace UnityEngine
 
 	public abstract class Collider : Component
 	{
-		public bool isTrigger, enabled = true;
+		public bool isTrigger;
 		public abstract Bounds bounds { get; }
 
 		public Rigidbody attachedRigidbody
@@ -141,7 +141,7 @@ namespace UnityEngine
 			foreach (Rigidbody body in Host.All<Rigidbody>())
 				body.Integrate(Time.deltaTime);
 
-			List<Collider> colliders = Host.All<Collider>().FindAll(c => c.enabled);
+			List<Collider> colliders = Host.All<Collider>();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
@@ -178,7 +178,7 @@ namespace UnityEngine
 			return Host.All<Collider>().FindAll(c =>
 			{
 				Bounds b = c.bounds;
-				return c.enabled && Vector3.Distance(Vector3.Max(b.min, Vector3.Min(b.max, position)), position) <= radius;
+				return Vector3.Distance(Vector3.Max(b.min, Vector3.Min(b.max, position)), position) <= radius;
 			}).ToArray();
 		}
 
@@ -204,7 +204,7 @@ namespace UnityEngine
 					near = Math.Max(near, Math.Min(t1, t2));
 					far = Math.Min(far, Math.Max(t1, t2));
 				}
-				if (c.enabled && near <= far && near < hitInfo.distance)
+				if (near <= far && near < hitInfo.distance)
 					hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
 			}
 			return hitInfo.collider != null;

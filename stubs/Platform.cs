@@ -68,14 +68,13 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1024, height = 768;
-		public static bool fullScreen, lockCursor, showCursor = true;
+		public static bool lockCursor, showCursor = true;
 		public static Resolution[] GetResolution { get { return Host.Resolutions; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 

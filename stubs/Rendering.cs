@@ -51,7 +51,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material ownMaterial;
-		public bool enabled = true;
 		public Material material { get { return ownMaterial ?? (ownMaterial = new Material()); } set { ownMaterial = value; } }
 	}
 

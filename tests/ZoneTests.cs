@@ -156,7 +156,7 @@ public class ZoneTests : SceneTest
 		Assert.True(leaf.activeSelf);
 		Assert.False(mesh.rigidbody.isKinematic);
 		Assert.Equal(1, Count("audio: Leaf plays"));
-		Quaternion start = mesh.transform.rotation;
+		Vector3 start = mesh.transform.forward;
 		Vector3 cameraAt = camera.transform.position;
 		float mass = 0f;
 		for (int i = 0; i < 50 && mass == 0f; i++)
@@ -167,7 +167,7 @@ public class ZoneTests : SceneTest
 		}
 		Assert.Equal(2f, mass);
 		Assert.NotEqual(cameraAt, camera.transform.position);
-		Assert.True(Quaternion.Angle(start, mesh.transform.rotation) > 1f);
+		Assert.NotEqual(start, mesh.transform.forward);
 		Host.Run(1f);
 		Assert.Equal(1f, mesh.rigidbody.mass);
 		Assert.Equal(1, Count("audio: Hit plays"));
@@ -369,7 +369,7 @@ public class ZoneTests : SceneTest
 		Assert.Equal(Vector3.right, billboard.transform.forward);
 		Assert.Equal(Vector3.right, shaft.transform.forward);
 		Assert.Equal(150f / 255f, shaft.renderer.material.color.a, 3);
-		Assert.True(Quaternion.Angle(Quaternion.Euler(0, 45, 0), held.transform.rotation) < 0.01f);
+		Assert.Equal(Quaternion.Euler(0, 45, 0) * Vector3.forward, held.transform.forward);
 		Assert.Equal(fly.transform.position, listener.transform.position);
 
 		camera.transform.position = new Vector3(1, 50, 1);
@@ -380,7 +380,7 @@ public class ZoneTests : SceneTest
 		held.SetActive(true);
 		held.transform.parent.Rotate(0, 90, 0);
 		Host.Step();
-		Assert.True(Quaternion.Angle(Quaternion.identity, held.transform.rotation) < 0.01f);
+		Assert.Equal(Vector3.forward, held.transform.forward);
 	}
 
 	[Fact]
