@@ -39,7 +39,7 @@ namespace UnityEngine
 		public int priority = 128;
 		public bool isPlaying { get; private set; }
 
-		public AudioClip clip { get { return sourceClip; } set { sourceClip = value; time = 0f; } }
+		public AudioClip clip { get { return sourceClip; } set { sourceClip = value; Stop(); } }
 		public float volume { get { return sourceVolume; } set { sourceVolume = Mathf.Clamp01(value); } }
 
 		/// <summary>Plays from the current time (restarting when already playing); with no clip, nothing plays.</summary>
