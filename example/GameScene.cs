@@ -67,10 +67,12 @@ public static class GameScene
 		ending.audioBuzz = Child("Buzz", fly, true);
 	}
 
-	static GameObject Child(string name, GameObject parent, bool active)
+	/// <summary>A child at its parent's origin.</summary>
+	public static GameObject Child(string name, GameObject parent, bool active = true)
 	{
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;
+		child.transform.localPosition = Vector3.zero;
 		child.SetActive(active);
 		return child;
 	}

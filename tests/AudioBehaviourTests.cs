@@ -22,7 +22,7 @@ public class AudioBehaviourTests : SceneTest
 		Catalogue();
 		FlyController fly = Player(new Vector3(0, -20, 0));
 		GameObject once = Zone("Once", Vector3.zero, 1f);
-		PlayerAudioSource chime = Sound("Chime", Child("Source", once));
+		PlayerAudioSource chime = Sound("Chime", GameScene.Child("Source", once));
 		AudioTrigger trigger = once.AddComponent<AudioTrigger>();
 		Transform target = new GameObject("Target").transform;
 		target.position = new Vector3(7, 7, 7);
@@ -30,7 +30,7 @@ public class AudioBehaviourTests : SceneTest
 		Host.Set(trigger, "easeVolume", true);
 		Host.Set(trigger, "targetForAudio", target);
 		GameObject repeat = Zone("Repeat", new Vector3(10, 0, 0), 1f);
-		Sound("Bell", Child("Source", repeat));
+		Sound("Bell", GameScene.Child("Source", repeat));
 		Host.Set(repeat.AddComponent<AudioTrigger>(), "repeatTrigger", true);
 
 		Enter(fly, once);

@@ -63,15 +63,6 @@ public abstract class SceneTest : IDisposable
 		return zone;
 	}
 
-	protected static GameObject Child(string name, GameObject parent, bool active = true)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		child.transform.localPosition = Vector3.zero;
-		child.SetActive(active);
-		return child;
-	}
-
 	protected static Camera MainCamera()
 	{
 		GameObject camera = new GameObject("Camera") { tag = "MainCamera" };

@@ -35,7 +35,7 @@ public class ZoneTests : SceneTest
 		Catalogue();
 		FlyController fly = Player(Vector3.zero);
 		fly.gameObject.AddComponent<ConstantForce>();
-		fly.lightShaft = Child("Shaft", fly.gameObject, false).transform;
+		fly.lightShaft = GameScene.Child("Shaft", fly.gameObject, false).transform;
 		ParticleSystem[] bokeh = new[] { "Large", "Mid", "Small" }.Select(s => new GameObject("Particles Bokeh " + s).AddComponent<ParticleSystem>()).ToArray();
 		FinaleEvent finale = Zone("Finale", new Vector3(0, 10, 0), 2f).AddComponent<FinaleEvent>();
 		finale.fly = fly.transform;
@@ -43,7 +43,7 @@ public class ZoneTests : SceneTest
 		finale.lightOrigin = new GameObject("Origin").transform;
 		finale.lightOrigin.position = new Vector3(0, 100, 0);
 		finale.lightShaft = new GameObject("LightShaft").transform;
-		Renderer gfx = Child("Gfx", finale.lightShaft.gameObject).AddComponent<Renderer>();
+		Renderer gfx = GameScene.Child("Gfx", finale.lightShaft.gameObject).AddComponent<Renderer>();
 		finale.bokehParticleSystems = new List<ParticleSystem>();
 		finale.finalMusic = new GameObject("Music").AddComponent<AudioSource>();
 		finale.finalMusic.clip = Clip("Finale", 78);
@@ -84,7 +84,7 @@ public class ZoneTests : SceneTest
 		web.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.5f }, "SpiderWebBounce");
 		SpiderWeb spider = web.AddComponent<SpiderWeb>();
 		spider.delay = 0.5f;
-		spider.bone = Child("Bone", web);
+		spider.bone = GameScene.Child("Bone", web);
 		spider.mesh = web.AddComponent<SkinnedMeshRenderer>();
 		spider.dropletParticles = new GameObject("Droplets").AddComponent<ParticleSystem>();
 		spider.brokenWebParticles = new GameObject("Strands").AddComponent<ParticleSystem>();
@@ -140,7 +140,7 @@ public class ZoneTests : SceneTest
 		camera.GetComponent<CameraController>().target = fly.transform;
 		GameObject leaf = new GameObject("Leaf");
 		Sound("Leaf", leaf);
-		GameObject mesh = Child("LeafMesh", leaf);
+		GameObject mesh = GameScene.Child("LeafMesh", leaf);
 		mesh.transform.position = new Vector3(0, 2, 0);
 		mesh.AddComponent<Rigidbody>().isKinematic = true;
 		mesh.AddComponent<BoxCollider>();
@@ -183,7 +183,7 @@ public class ZoneTests : SceneTest
 		Player(Vector3.zero);
 		GameObject streak = new GameObject("Streak");
 		Host.MakePrefab(streak);
-		GameObject gust = Child("Wind", new GameObject("Winds"), false);
+		GameObject gust = GameScene.Child("Wind", new GameObject("Winds"), false);
 		gust.transform.position = new Vector3(20, 0, 0);
 		SphereCollider area = gust.AddComponent<SphereCollider>();
 		area.isTrigger = true;
