@@ -13,6 +13,9 @@ public class FlyController : MonoBehaviour
 	public float whirlSize = 0.3f;
 	public float whirlMultiplier = 25.0f;
 
+	// The push per unit of moveSpeed: at the defaults a held key pulls the fly free of a SpiderWeb's stages.
+	private const float steeringForce = 5.0f;
+
 	public bool lostControl;
 	public bool playerStarted;
 
@@ -35,7 +38,7 @@ public class FlyController : MonoBehaviour
 			playerStarted = true;
 
 		Vector3 whirl = new Vector3(Mathf.Sin(Time.time * whirlSpeedX), Mathf.Sin(Time.time * whirlSpeedY), 0) * whirlSize * whirlMultiplier * Time.deltaTime;
-		rigidbody.AddForce(input * moveSpeed + whirl);
+		rigidbody.AddForce(input * moveSpeed * steeringForce + whirl);
 
 		// The fly never sinks faster than maxMovementDownwards.
 		Vector3 velocity = rigidbody.velocity;

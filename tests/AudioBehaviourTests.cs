@@ -115,7 +115,7 @@ public class AudioBehaviourTests : SceneTest
 		foreach (bool muffled in new[] { false, true })
 		{
 			Host.Reset();
-			FlyController fly = Player(new Vector3(0, -20, 0));
+			FlyController fly = Player(new Vector3(0, -100, 0));
 			GameObject zone = Zone("Newb", Vector3.zero, 1f);
 			AudioLowPassFilter first = zone.AddComponent<AudioLowPassFilter>(), second = new GameObject("Ear").AddComponent<AudioLowPassFilter>();
 			first.cutoffFrequency = 14000f;

@@ -11,20 +11,6 @@ public class GameTests : SceneTest
 	static MenuManager Menu { get { return MenuManager.Instance; } }
 	static GameObject Fly { get { return GameObject.Find("Fly"); } }
 
-	/// <summary>The scene at the main menu, after the intro.</summary>
-	static void AtMenu()
-	{
-		GameScene.Build();
-		Host.Run(3.1f);
-	}
-
-	static void Started()
-	{
-		AtMenu();
-		Tap(KeyCode.Return);
-		Host.Run(3.1f);
-	}
-
 	[Fact]
 	public void IntroFadesFromBlackWithBellsAtTheLargestResolution()
 	{
@@ -142,7 +128,7 @@ public class GameTests : SceneTest
 		Host.Press(KeyCode.UpArrow);
 		Host.Run(1f);
 		Assert.True(Fly.GetComponent<FlyController>().playerStarted);
-		Assert.InRange(Fly.transform.position.y, 0.5f, 1.5f);
+		Assert.InRange(Fly.transform.position.y, 3f, 4.5f);
 		Host.Release(KeyCode.UpArrow);
 		Fly.rigidbody.velocity = new Vector3(0, -5f, 0);
 		Host.Step();

@@ -34,6 +34,20 @@ public abstract class SceneTest : IDisposable
 		return clips;
 	}
 
+	/// <summary>The scene at the main menu, after the intro.</summary>
+	protected static void AtMenu()
+	{
+		GameScene.Build();
+		Host.Run(3.1f);
+	}
+
+	protected static void Started()
+	{
+		AtMenu();
+		Tap(KeyCode.Return);
+		Host.Run(3.1f);
+	}
+
 	protected static PlayerAudioSource Sound(string name, GameObject on = null)
 	{
 		PlayerAudioSource source = (on ?? new GameObject(name)).AddComponent<PlayerAudioSource>();

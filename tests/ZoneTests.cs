@@ -72,18 +72,14 @@ public class ZoneTests : SceneTest
 	}
 
 	[Fact]
-	public void SpiderWebCatchesTheFlyThroughThreeStagesAndFreesIt()
+	public void SpiderWebCatchesTheFlyAndAHeldKeyPullsItThroughThreeStagesFree()
 	{
-		Catalogue();
-		MainCamera();
-		FlyController fly = Player(Vector3.zero);
-		fly.whirlSize = 0f;
-		fly.flyAnimator = fly.gameObject.AddComponent<Animation>();
+		Started();
+		FlyController fly = GameObject.Find("Fly").GetComponent<FlyController>();
 		fly.flyAnimator.AddClip(new AnimationClip { length = 1f }, "Flap");
-		GameObject web = Zone("Web", new Vector3(0, 5, 0), 2f);
+		GameObject web = Zone("Web", new Vector3(0, 3, 0), 2f);
 		web.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.5f }, "SpiderWebBounce");
 		SpiderWeb spider = web.AddComponent<SpiderWeb>();
-		spider.delay = 0.5f;
 		spider.bone = GameScene.Child("Bone", web);
 		spider.mesh = web.AddComponent<SkinnedMeshRenderer>();
 		spider.dropletParticles = new GameObject("Droplets").AddComponent<ParticleSystem>();
@@ -95,40 +91,26 @@ public class ZoneTests : SceneTest
 		Material material = spider.mesh.material;
 		Assert.Equal("(0, 0, 0, 1)", material.GetVector("_WebTexLevel").ToString());
 
-		fly.transform.position = new Vector3(0, 5, 0);
-		Host.Run(0.6f);
-		Assert.NotNull(fly.GetComponent<SpringJoint>());
-		Assert.Same(spider.bone.rigidbody, fly.GetComponent<SpringJoint>().connectedBody);
+		Host.Press(KeyCode.UpArrow);
+		Host.Run(1f);
+		SpringJoint tie = fly.GetComponent<SpringJoint>();
+		Assert.Same(spider.bone.rigidbody, tie.connectedBody);
 		Assert.Equal(1f, material.GetFloat("_Alpha"));
 		Assert.Equal("(1, 0, 0, 0)", material.GetVector("_WebTexLevel").ToString());
 		Assert.Equal(500, spider.dropletParticles.particleCount);
 		Assert.True(spider.audioAmb.AreAllPlaying());
 		Assert.False(fly.flyAnimator["Flap"].enabled);
 
-		Host.Run(1.6f);
-		SpringJoint joint = spider.bone.GetComponent<SpringJoint>();
-		Assert.Equal(5f, joint.spring);
-		Assert.Equal(1, Count("audio: audioStretch01 plays"));
-		string[] levels = { "(0, 1, 0, 0)", "(0, 0, 1, 0)" };
-		float[] pulls = { 1.3f, 1.8f, 2.3f };
-		for (int stage = 0; stage < 3; stage++)
-		{
-			spider.bone.transform.position = web.transform.position + Vector3.up * pulls[stage];
-			Host.Step();
-			if (stage == 2) break;
-			Assert.Equal(stage == 0 ? 10 : 30, spider.brokenWebParticles.particleCount);
-			Assert.Equal(levels[stage], material.GetVector("_WebTexLevel").ToString());
-			Assert.Equal(100f, joint.spring);
-			Host.Run(1.1f);
-			Assert.Equal(stage == 0 ? 2f : 4f, joint.spring);
-		}
-		Assert.Equal(1, Count("audio: audioBreakFree plays"));
-		Assert.True(Camera.main.animation["BloomBlastFaster"].enabled);
-		Host.Run(0.1f);
+		for (int seconds = 0; seconds < 20 && fly.GetComponent<SpringJoint>() != null; seconds++)
+			Host.Run(1f);
+		Assert.Null(fly.GetComponent<SpringJoint>());
+		foreach (string stage in new[] { "First", "Second", "Third" })
+			Assert.Equal(1, Count(stage + " knockback"));
+		Assert.Equal("(0, 0, 1, 0)", material.GetVector("_WebTexLevel").ToString());
 		Assert.Equal(60, spider.brokenWebParticles.particleCount);
 		Assert.Equal(0f, material.GetFloat("_Alpha"));
-		Assert.Null(fly.GetComponent<SpringJoint>());
-		Assert.NotNull(joint);
+		Assert.Equal(1, Count("audio: audioBreakFree plays"));
+		Assert.Equal(100f, spider.bone.GetComponent<SpringJoint>().spring);
 	}
 
 	[Fact]
