@@ -19,7 +19,7 @@ namespace UnityEngine
 		public float length { get { return clip.length; } }
 	}
 
-	public enum PlayMode { StopSameLayer, StopAll }
+	public enum PlayMode { StopSameLayer }
 
 	public class Animation : Behaviour, IEnumerable
 	{

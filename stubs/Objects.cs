@@ -38,7 +38,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
+			GameObject source = (GameObject)original;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject clone = Host.Clone(source, map);
 			clone.name = source.name + "(Clone)";
@@ -71,7 +71,6 @@ namespace UnityEngine
 	{
 		internal List<Component> components = new List<Component>();
 		internal bool active = true;
-		internal bool prefab;
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
@@ -84,7 +83,6 @@ namespace UnityEngine
 			foreach (Type type in components)
 				AddComponent(type);
 		}
-		public GameObject() : this("New Game Object") { }
 
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
@@ -161,7 +159,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
@@ -204,9 +201,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
@@ -217,13 +212,13 @@ namespace UnityEngine
 		internal float resumeAt;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate { }
+	public sealed class WaitForEndOfFrame { }
 
 	public class Transform : Component, IEnumerable
 	{

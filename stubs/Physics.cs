@@ -86,20 +86,19 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		public Vector3 size = Vector3.one;
 		public override Bounds bounds
 		{
 			get
 			{
 				Vector3 s = Vector3.Scale(size, transform.lossyScale);
-				return new Bounds(transform.position + Vector3.Scale(center, transform.lossyScale), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+				return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
 			}
 		}
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public override Bounds bounds
 		{
@@ -107,7 +106,7 @@ namespace UnityEngine
 			{
 				Vector3 s = transform.lossyScale;
 				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.position + Vector3.Scale(center, s), Vector3.one * 2f * r);
+				return new Bounds(transform.position, Vector3.one * 2f * r);
 			}
 		}
 	}
@@ -122,7 +121,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -205,7 +203,7 @@ namespace UnityEngine
 					far = Math.Min(far, Math.Max(t1, t2));
 				}
 				if (near <= far && near < hitInfo.distance)
-					hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+					hitInfo = new RaycastHit { collider = c, distance = near };
 			}
 			return hitInfo.collider != null;
 		}

@@ -156,8 +156,6 @@ namespace UnityEngine
 
 		public WWW(string url) { request = client.GetStringAsync(url); }
 
-		public bool isDone { get { return request.IsCompleted; } }
-		public string error { get { Wait(); return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
 		public string text { get { Wait(); return request.IsCompletedSuccessfully ? request.Result : ""; } }
 
 		internal void Wait() { ((IAsyncResult)request).AsyncWaitHandle.WaitOne(); }

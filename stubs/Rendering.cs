@@ -51,7 +51,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material ownMaterial;
-		public Material material { get { return ownMaterial ?? (ownMaterial = new Material()); } set { ownMaterial = value; } }
+		public Material material { get { return ownMaterial ?? (ownMaterial = new Material()); } }
 	}
 
 	public class SkinnedMeshRenderer : Renderer { }

@@ -28,11 +28,11 @@ public class iTween : MonoBehaviour
 		iTween tween = target.AddComponent<iTween>();
 		tween.from = Convert.ToSingle(args["from"]);
 		tween.to = Convert.ToSingle(args["to"]);
-		tween.time = Convert.ToSingle(args["time"] ?? 1f);
+		tween.time = Convert.ToSingle(args["time"]);
 		tween.delay = Convert.ToSingle(args["delay"] ?? 0f);
-		tween.easeType = (EaseType)(args["easetype"] ?? EaseType.linear);
+		tween.easeType = (EaseType)args["easetype"];
 		tween.onUpdate = (string)args["onupdate"];
-		tween.onUpdateTarget = (GameObject)args["onupdatetarget"] ?? target;
+		tween.onUpdateTarget = (GameObject)args["onupdatetarget"];
 	}
 
 	public static void MoveBy(GameObject target, Vector3 amount, float time)

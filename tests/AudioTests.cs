@@ -48,6 +48,7 @@ public class AudioTests : SceneTest
 		Assert.Empty(clips.groupMasterLists);
 		Assert.Null(clips.GetGroupMaster("Voices"));
 		Assert.Equal(1, Count("error: The desired AudioManager Directory was not found"));
+		Directory.Delete(root);
 	}
 
 	[Fact]

@@ -26,11 +26,12 @@ public class GameTests : SceneTest
 		Assert.DoesNotContain(Host.Drawn, i => i.kind == "Texture" && i.alpha > 0f);
 
 		Host.Reset();
+		Resolution[] found = Host.Resolutions;
 		Host.Resolutions = new Resolution[0];
 		GameScene.Build();
 		Host.Step();
 		Assert.Equal(new[] { 1024, 768 }, new[] { Screen.width, Screen.height });
-		Host.Resolutions = new[] { new Resolution(1920, 1080) };
+		Host.Resolutions = found;
 	}
 
 	[Fact]
@@ -135,12 +136,6 @@ public class GameTests : SceneTest
 		Assert.InRange(Fly.rigidbody.velocity.y, -0.4f, -0.39f);
 
 		CameraController follow = Camera.main.GetComponent<CameraController>();
-		Assert.Equal(Fly.transform.position + new Vector3(0, 0, follow.distance), Camera.main.transform.position);
-		follow.CameraShake(new Vector3(0.2f, 0.2f, 0f), 0.2f, 0.1f);
-		Host.Run(0.2f);
-		Vector3 offset = Camera.main.transform.position - Fly.transform.position - new Vector3(0, 0, follow.distance);
-		Assert.True(offset != Vector3.zero && Mathf.Abs(offset.x) <= 0.2f && Mathf.Abs(offset.y) <= 0.2f);
-		Host.Run(0.2f);
 		Assert.Equal(Fly.transform.position + new Vector3(0, 0, follow.distance), Camera.main.transform.position);
 	}
 

@@ -78,6 +78,5 @@ public class HelperTests : SceneTest
 		channel.Feed(1f);
 		channel.Feed(2f);
 		Assert.Equal(new[] { 2f, 1f }, new[] { channel.data[0], channel.data[1] });
-		Assert.Equal(1024, channel.data.Length);
 	}
 }

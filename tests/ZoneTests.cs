@@ -119,7 +119,8 @@ public class ZoneTests : SceneTest
 		Catalogue();
 		Camera camera = MainCamera();
 		FlyController fly = Player(Vector3.zero);
-		camera.GetComponent<CameraController>().target = fly.transform;
+		CameraController follow = camera.GetComponent<CameraController>();
+		follow.target = fly.transform;
 		GameObject leaf = new GameObject("Leaf");
 		Sound("Leaf", leaf);
 		GameObject mesh = GameScene.Child("LeafMesh", leaf);
@@ -139,7 +140,6 @@ public class ZoneTests : SceneTest
 		Assert.False(mesh.rigidbody.isKinematic);
 		Assert.Equal(1, Count("audio: Leaf plays"));
 		Vector3 start = mesh.transform.forward;
-		Vector3 cameraAt = camera.transform.position;
 		float mass = 0f;
 		for (int i = 0; i < 50 && mass == 0f; i++)
 		{
@@ -148,9 +148,12 @@ public class ZoneTests : SceneTest
 				mass = mesh.rigidbody.mass;
 		}
 		Assert.Equal(2f, mass);
-		Assert.NotEqual(cameraAt, camera.transform.position);
+		Host.Step();
+		Vector3 shake = camera.transform.position - fly.transform.position - new Vector3(0, 0, follow.distance);
+		Assert.True(shake != Vector3.zero && Mathf.Abs(shake.x) <= 0.2f && Mathf.Abs(shake.y) <= 0.2f);
 		Assert.NotEqual(start, mesh.transform.forward);
 		Host.Run(1f);
+		Assert.Equal(fly.transform.position + new Vector3(0, 0, follow.distance), camera.transform.position);
 		Assert.Equal(1f, mesh.rigidbody.mass);
 		Assert.Equal(1, Count("audio: Hit plays"));
 		Assert.Equal(2, Count("audio: Whoosh plays"));
