@@ -51,7 +51,7 @@ namespace UnityEngine
 							f.SetValue(copy, mapped);
 			if (clone.activeSelf)
 				Host.Activate(clone, true);
-			return map[original];
+			return clone;
 		}
 
 		public static void Destroy(Object obj) { Host.Destroy(obj); }
