@@ -50,8 +50,8 @@ public class AudioClipManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This falls back to the master's first type when the type is missing, as long as the type is
-	/// "default" or the master has any types. It returns null only when neither holds.
+	/// This falls back to the master's first type when the type is missing, as long as the master
+	/// has any types. It returns null when it has none.
 	/// </summary>
 	public AudioGroupType GetTypeList(string list, string type = "Default", GameObject caller = null) {
 		list = list.ToLower();
@@ -67,7 +67,7 @@ public class AudioClipManager : MonoBehaviour {
 			result = masterList.Find(type);
 		
 		if(result == null) {
-			if(type == "Default".ToLower() || masterList.Count > 0) {
+			if(masterList.Count > 0) {
 				Debug.LogWarning(string.Format("Type {0} does not exist in {1}. Check the AudioClip Manager for information about existing types.", type, list), caller);
 				result = masterList.First();
 			} else {
@@ -99,7 +99,7 @@ public class AudioClipManager : MonoBehaviour {
 			result = typeList.Find(group);
 
 		if(result == null) {
-			if(group == "Default".ToLower()) {
+			if(group == "Default".ToLower() && typeList.Count > 0) {
 				result = typeList.First();
 			} else if(typeList.Count > 0) {
 				Debug.LogWarning(string.Format("The group {0} does not exist in the Type {1} in {2}. Check the AudioClip Manager for information about existing groups.", group, type, list), caller);
@@ -135,9 +135,7 @@ public class AudioClipManager : MonoBehaviour {
 		try {
 			// Iterate all first depth directories
 			string[] directory = Directory.GetDirectories(path);
-			// If the root folder has no subfolders, directory[0] throws IndexOutOfRangeException.
-			// This catch does not handle that exception.
-			Debug.Log(string.Format("Directory {0}", directory[0]));
+			Debug.Log(string.Format("Directory {0}", directory.FirstOrDefault()));
 			foreach(string masterTypeName in directory) {
 				string subName = masterTypeName.Substring(masterTypeName.LastIndexOf("/")+1);
 				AudioGroupMaster newGroupMaster = new AudioGroupMaster(subName);

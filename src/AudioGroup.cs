@@ -14,9 +14,6 @@ public class AudioClipGroup {
 
 	public AudioClipGroup(string name = "Default") {
 		this.name = name;
-		// A new group always starts with one null entry, so Count is 1 even before any clips are
-		// added.
-		clipNames.Add(null);
 	}
 
 	/// <summary>
@@ -25,7 +22,6 @@ public class AudioClipGroup {
 	public AudioClipGroup(string name, string masterPath) {
 		this.name = name;
 		path = string.Format("AudioManager/{0}", masterPath);
-		clipNames.Add(null);
 	}
 
 	/// <summary>

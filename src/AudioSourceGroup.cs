@@ -218,8 +218,9 @@ public class AudioSourceGroup
 	/// </summary>
     public void Stop()
     {
-        // Stop only acts when this group started playback, so calling it twice is harmless.
-        if (!isPlaying) { return; }
+        // Stop acts on a playing or a paused source. Only a group without a source has nothing
+        // to stop.
+        if (source == null) { return; }
         isPlaying = false;
         source.Stop();
     }
@@ -402,13 +403,14 @@ public class AudioSourceGroup
 		/// </summary>
 		public void Update()
 		{
-			// The target is first scaled by the category volume, so the fade stops at the mixed
-			// level rather than the raw target.
+			// The target and the active volume are both scaled by the category volume, so the fade
+			// stops at the target's mixed level.
 			float desiredVolume = AudioManager.GetVolume(source.audioType, this.desiredVolume);
+			float activeVolume = AudioManager.GetVolume(source.audioType, source.ActiveVolume);
 
 			// Once the target has been reached or passed in the fade direction, the volume is left
 			// unchanged.
-			if (fadeUp ? desiredVolume <= source.ActiveVolume : desiredVolume >= source.ActiveVolume) { return; }
+			if (fadeUp ? desiredVolume <= activeVolume : desiredVolume >= activeVolume) { return; }
 			
 			float addValue = sec * Time.deltaTime * (fadeUp ? 1 : -1);
 			source.ActiveVolume += addValue;

@@ -4,6 +4,7 @@ using System.Collections;
 public class Event06_End : MonoBehaviour {
 	[SerializeField] private FlyController flueKontroll;
 	private Texture2D fadeTexture;	
+	private bool triggered;
 	
 	public PlayerAudioSource audioFlash;
 	public PlayerAudioSource audioAsh;
@@ -17,7 +18,10 @@ public class Event06_End : MonoBehaviour {
 		fadeTexture.Apply();	
 	}
 	
-	void OnTriggerEnter() {
+	void OnTriggerEnter(Collider col) {
+		if (triggered || !col.gameObject.CompareTag("Player"))
+			return;
+		triggered = true;
 		audioFlash.PlayAll();
 		audioAsh.PlayAll();
 		audioBuzz.SetActive(false);

@@ -620,7 +620,7 @@ public class MenuManager : Singleton<MenuManager>
 				
 			// The range reaches half a screen past the edges, so some stars start off-screen.
 			float randX = Random.Range(-Screen.width*0.5f, Screen.width*1.5f);
-			float randY = Random.Range(-Screen.width*0.5f, Screen.height*1.5f);
+			float randY = Random.Range(-Screen.height*0.5f, Screen.height*1.5f);
 			float randSize = Random.Range(0.5f, 1.25f);
 			
 			// A depth of minus the camera's z places stars on world z 0 when the camera looks

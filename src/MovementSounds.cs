@@ -67,7 +67,7 @@ public class MovementSounds : MonoBehaviour {
             } else {
               timeChange = slowVolumeChange;
             }
-            group.ActiveVolume = (group.ActiveVolume - timeChange);
+            group.ActiveVolume = Mathf.Max(group.ActiveVolume - timeChange, desiredVolume);
             group.source.Volume(group.audioType, group.ActiveVolume);
           } else if(group.ActiveVolume < desiredVolume)  {
             if(group.ActiveVolume + 0.2f < desiredVolume) {
@@ -75,7 +75,7 @@ public class MovementSounds : MonoBehaviour {
             } else {
               timeChange = slowVolumeChange;
             }
-            group.ActiveVolume = (group.ActiveVolume + timeChange);
+            group.ActiveVolume = Mathf.Min(group.ActiveVolume + timeChange, desiredVolume);
             group.source.Volume(group.audioType, group.ActiveVolume);
           }
         }
@@ -94,8 +94,9 @@ public class MovementSounds : MonoBehaviour {
       }
 
       //Update Pitch
-      if(usePitch && volumeChanged) {
+      if(usePitch && volumeChanged && desiredVolume > 0) {
         // The pitch is set to the target volume, so a slower player also sounds lower in pitch.
+        // While the sound fades out the pitch is kept.
         audioSource.SetPitchAll(desiredVolume);
         yield return null;
       } else {

@@ -20,10 +20,11 @@ public class NegativeForce : MonoBehaviour {
 	}
 
 	void OnTriggerStay(Collider collider) {
+		if(!collider.gameObject.CompareTag("Player"))
+			return;
         
 		// Scales with the fly's current speed. For example, moveSpeed 2, strength 1 and direction
-		// (0,0,-1) give 1.1 along -z each physics step. The push goes to the fly whichever
-		// collider stays.
+		// (0,0,-1) give 1.1 along -z each physics step while the fly stays inside.
 		Vector3 force = forceDirection * fly.moveSpeed * 0.55f * forceStrength;
 		fly.rigidbody.AddForce(force);
 	}

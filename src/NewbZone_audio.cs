@@ -47,8 +47,10 @@ public class NewbZone_audio : MonoBehaviour {
       return;
 
     StopCoroutine("NewbDelay");
-    if(triggedNewbDelay)
+    if(triggedNewbDelay) {
+      StopCoroutine("FadeUp");
       StartCoroutine("FadeUp");
+    }
   }
 
   private IEnumerator NewbDelay () {

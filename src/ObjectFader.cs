@@ -84,17 +84,19 @@ public class ObjectFader : MonoBehaviour {
 
 			while(Time.time < endTime)
 			{
-				// Alpha rises from the value read at start by the elapsed fraction, so a full fade
-				// adds 1. maxAlpha is not read on this path.
+				// Alpha rises from the value read at start to maxAlpha by the elapsed fraction.
 				float value = (Time.time - startTime) / objectFade.fadeInDuration;
 
 				Color col = objectFade.fadeObject.renderer.material.GetColor(objectFade.customColorName);
-				col.a = currentAlpha + value;
+				col.a = Mathf.Lerp(currentAlpha, objectFade.maxAlpha, value);
 								
 				objectFade.fadeObject.renderer.material.SetColor(objectFade.customColorName, col);
 				
 				yield return 0;
 			}
+			Color shown = objectFade.fadeObject.renderer.material.GetColor(objectFade.customColorName);
+			shown.a = objectFade.maxAlpha;
+			objectFade.fadeObject.renderer.material.SetColor(objectFade.customColorName, shown);
 			
 			
 		}
@@ -120,14 +122,17 @@ public class ObjectFader : MonoBehaviour {
 				float value = (Time.time - startTime) / objectFade.fadeOutDuration;
 				
 				Color col = objectFade.fadeObject.renderer.material.GetColor(objectFade.customColorName);
-				// Alpha falls by the elapsed fraction from the value read when the fade-out
+				// Alpha falls to 0 by the elapsed fraction from the value read when the fade-out
 				// started.
-				col.a = currentAlpha - value;
+				col.a = Mathf.Lerp(currentAlpha, 0f, value);
 				
 				objectFade.fadeObject.renderer.material.SetColor(objectFade.customColorName, col);
 				
 				yield return 0;
 			}
+			Color hidden = objectFade.fadeObject.renderer.material.GetColor(objectFade.customColorName);
+			hidden.a = 0f;
+			objectFade.fadeObject.renderer.material.SetColor(objectFade.customColorName, hidden);
 		}
 		else
 		{

@@ -54,17 +54,20 @@ public class ObjectFaderOut : MonoBehaviour {
 
 			while(Time.time < endTime)
 			{
-				// Alpha drops from the value read at start by the elapsed fraction of
-				// fadeOutDuration. The loop stops once that time is up.
+				// Alpha drops from the value read at start to 0 by the elapsed fraction of
+				// fadeOutDuration. Once that time is up it is set to 0.
 				float value = (Time.time - startTime) / objectFade.fadeOutDuration;
 				
 				Color col = objectFade.fadeObject.renderer.material.GetColor(objectFade.customColorName);
-				col.a = currentAlpha - value;
+				col.a = Mathf.Lerp(currentAlpha, 0f, value);
 				
 				objectFade.fadeObject.renderer.material.SetColor(objectFade.customColorName, col);
 				
 				yield return 0;
 			}
+			Color hidden = objectFade.fadeObject.renderer.material.GetColor(objectFade.customColorName);
+			hidden.a = 0f;
+			objectFade.fadeObject.renderer.material.SetColor(objectFade.customColorName, hidden);
 		}
 		else
 		{

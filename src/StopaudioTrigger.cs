@@ -11,7 +11,16 @@ public class StopaudioTrigger : MonoBehaviour
 	{
 		// At least one trigger direction must be active, so entry is the fallback.
 		if (!onTriggerEnter && !onTriggerExit) { onTriggerEnter = true; }
-		audio.FadeDownAll(3f, 0f);
+	}
+
+	void OnTriggerEnter(Collider col)
+	{
+		if (onTriggerEnter && col.gameObject.CompareTag("Player")) { audio.FadeDownAll(3f, 0f); }
+	}
+
+	void OnTriggerExit(Collider col)
+	{
+		if (onTriggerExit && col.gameObject.CompareTag("Player")) { audio.FadeDownAll(3f, 0f); }
 	}
 
 	void Update()

@@ -102,8 +102,13 @@ public class AudioBehaviourTests : SceneTest
 		Assert.False(falling.AreAnyonePlaying());
 
 		PlayerAudioSource ending = Sound("Ending");
+		ending.LoopAll(true);
 		ending.PlayAll();
-		new GameObject("Stop").AddComponent<StopaudioTrigger>().audio = ending;
+		GameObject stop = Zone("Stop", new Vector3(30, 0, 0), 1f);
+		stop.AddComponent<StopaudioTrigger>().audio = ending;
+		Host.Run(3.1f);
+		Assert.Equal(1f, ending.GetAverageVolume());
+		Enter(fly, stop);
 		Host.Run(3.1f);
 		Assert.False(ending.AreAnyonePlaying());
 		Assert.Equal(0f, ending.GetAverageVolume());
@@ -182,7 +187,7 @@ public class AudioBehaviourTests : SceneTest
 		body.velocity = new Vector3(0.5f, 0, 0);
 		Host.Run(0.5f);
 		Assert.True(sounds.audioSource.AreAllPlaying());
-		Assert.Equal(0.5f, sounds.audioSource.GetAverageVolume(), 1);
+		Assert.Equal(0.5f, sounds.audioSource.GetAverageVolume(), 3);
 		Assert.Equal(0.5f, sounds.audioSource.groups[0].source.pitch);
 		body.velocity = new Vector3(3f, 0, 0);
 		Host.Run(0.5f);

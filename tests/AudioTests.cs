@@ -42,12 +42,22 @@ public class AudioTests : SceneTest
 		Assert.Equal(1, Count("warning: The group unknown does not exist"));
 		Assert.Null(clips.GetGroup("voices", "frogs", "unknown"));
 		Assert.Equal(1, Count("error: The group unknown does not exist in the Type frogs"));
+		Assert.Null(clips.GetGroup("voices", "frogs"));
 
 		Directory.Delete(Path.Combine(root, "Assets"), true);
 		clips.ImportAudioClips();
 		Assert.Empty(clips.groupMasterLists);
 		Assert.Null(clips.GetGroupMaster("Voices"));
 		Assert.Equal(1, Count("error: The desired AudioManager Directory was not found"));
+
+		string master = Path.Combine(root, "Assets/Project Assets/Resources/AudioManager/Silence");
+		Directory.CreateDirectory(Path.GetDirectoryName(master));
+		clips.ImportAudioClips();
+		Assert.Equal(3, Count("log: Count"));
+		Directory.CreateDirectory(master);
+		clips.ImportAudioClips();
+		Assert.Null(clips.GetTypeList("silence"));
+		Directory.Delete(Path.Combine(root, "Assets"), true);
 		Directory.Delete(root);
 	}
 
@@ -66,6 +76,16 @@ public class AudioTests : SceneTest
 		Host.Run(group.source.clip.length + 0.1f);
 		Assert.False(source.AreAnyonePlaying());
 
+		group.clipGroup = new AudioClipGroup("Long", "Music/Default/Default");
+		group.clipGroup.Add("Long");
+		group.source.clip = AudioManager.LoadClip("AudioManager/Music/Default/Default/Long");
+		group.RandomizeClip();
+		Assert.Equal("Long", group.source.clip.name);
+		group.clipGroup = new AudioClipGroup("Empty");
+		group.RandomizeClip();
+		Assert.Equal(1, Count("warning: AudioClipList from: Music->Default->Default does not have any clips"));
+
+		group.UpdateGroup();
 		source.LoopAll(true);
 		source.PlayAll();
 		string first = group.source.clip.name;
@@ -151,6 +171,11 @@ public class AudioTests : SceneTest
 		group.ResetVolume();
 		Assert.Equal(0.8f, group.ActiveVolume);
 		Assert.Equal(0.3f, group.source.volume, 3);
+
+		PlayerAudioSource hum = Sound("Hum");
+		hum.FadeUpAll(1f, 0.8f);
+		Host.Run(0.9f);
+		Assert.InRange(hum.GetAverageVolume(), 0.65f, 0.8f);
 	}
 
 	[Fact]
@@ -169,6 +194,10 @@ public class AudioTests : SceneTest
 		source.SendMessage("OnApplicationPause", false, SendMessageOptions.RequireReceiver);
 		Assert.True(source.groups[0].IsSourcePlaying);
 		Assert.Equal(time, source.groups[0].source.time);
+
+		source.PauseAll();
+		source.StopAll();
+		Assert.Equal(0f, source.groups[0].source.time);
 	}
 
 	[Fact]

@@ -183,8 +183,14 @@ public class GameTests : SceneTest
 			GameScene.CommentUrl = service.Url;
 			Host.SceneLoader = GameScene.Build;
 			Started();
+			new GameObject("Moth", typeof(Rigidbody), typeof(SphereCollider)).transform.position = new Vector3(0, 8, 0);
+			Host.Step();
 			Fly.transform.position = new Vector3(0, 8, 0);
 			Host.Run(0.2f);
+			Fly.transform.position = Vector3.zero;
+			Host.Step();
+			Fly.transform.position = new Vector3(0, 8, 0);
+			Host.Step();
 			Assert.Equal(1, Count("audio: Flash plays"));
 			Assert.True(Shows(Color.white.ToString()));
 			Assert.Equal(1, PlayerPrefs.GetInt("HasFinished"));

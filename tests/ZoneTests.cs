@@ -230,9 +230,11 @@ public class ZoneTests : SceneTest
 		push.forceDirection = new Vector3(0, 0, -1);
 		push.forceStrength = 1f;
 		Zone("Still", new Vector3(0, 50, 0), 1f).AddComponent<NegativeForce>();
+		Body("Leaf", false).transform.position = new Vector3(0, 0, 50);
+		fly.rigidbody.velocity = Vector3.zero;
 		Host.Step();
 		Assert.Equal(1, Count("error: NegativeForce 'Still' has no defined direction!"));
-		fly.rigidbody.velocity = Vector3.zero;
+		Assert.Equal(0f, fly.rigidbody.velocity.z);
 		fly.transform.position = new Vector3(0, 0, 50);
 		Host.Run(1f);
 		Assert.Equal(-1.1f, fly.rigidbody.velocity.z, 1);
@@ -262,21 +264,23 @@ public class ZoneTests : SceneTest
 		fly.transform.position = Vector3.zero;
 		Host.Run(0.5f);
 		Assert.Equal(1, Count("audio: Twinkle plays"));
-		Assert.InRange(tinted.material.GetColor("_TintColor").a, 0.4f, 0.6f);
+		Assert.InRange(tinted.material.GetColor("_TintColor").a, 0.35f, 0.45f);
 		Assert.InRange(plain.material.color.a, 0.25f, 0.35f);
 		Host.Run(1f);
-		Assert.InRange(tinted.material.GetColor("_TintColor").a, 0.9f, 1f);
+		Assert.Equal(0.8f, tinted.material.GetColor("_TintColor").a);
 		Assert.Equal(0.6f, plain.material.color.a, 3);
 		fly.transform.position = new Vector3(0, -10, 0);
 		Host.Step();
 		fly.transform.position = Vector3.zero;
-		Host.Run(2.1f);
-		Assert.InRange(tinted.material.GetColor("_TintColor").a, -0.01f, 0.05f);
+		Host.Run(1f);
+		Assert.InRange(tinted.material.GetColor("_TintColor").a, 0.35f, 0.45f);
+		Host.Run(1.1f);
+		Assert.Equal(0f, tinted.material.GetColor("_TintColor").a);
 		Assert.Equal(0f, plain.material.color.a, 3);
 		Assert.Equal(1, Count("audio: Twinkle plays"));
 
 		ObjectFaderOut fadeOut = Zone("FaderOut", new Vector3(0, 10, 0), 1f).AddComponent<ObjectFaderOut>();
-		tinted.material.SetColor("_TintColor", Color.white);
+		tinted.material.SetColor("_TintColor", new Color(1, 1, 1, 0.8f));
 		plain.material.color = Color.white;
 		fadeOut.objectFades = new[]
 		{
@@ -285,10 +289,10 @@ public class ZoneTests : SceneTest
 		};
 		fly.transform.position = new Vector3(0, 10, 0);
 		Host.Run(0.5f);
-		Assert.InRange(tinted.material.GetColor("_TintColor").a, 0.4f, 0.6f);
+		Assert.InRange(tinted.material.GetColor("_TintColor").a, 0.35f, 0.45f);
 		Assert.InRange(plain.material.color.a, 0.4f, 0.6f);
 		Host.Run(0.6f);
-		Assert.InRange(tinted.material.GetColor("_TintColor").a, -0.01f, 0.05f);
+		Assert.Equal(0f, tinted.material.GetColor("_TintColor").a);
 		Assert.Equal(0f, plain.material.color.a);
 	}
 
