@@ -403,14 +403,9 @@ public class AudioSourceGroup
 		/// </summary>
 		public void Update()
 		{
-			// The target and the active volume are both scaled by the category volume, so the fade
-			// stops at the target's mixed level.
-			float desiredVolume = AudioManager.GetVolume(source.audioType, this.desiredVolume);
-			float activeVolume = AudioManager.GetVolume(source.audioType, source.ActiveVolume);
-
 			// Once the target has been reached or passed in the fade direction, the volume is left
-			// unchanged.
-			if (fadeUp ? desiredVolume <= activeVolume : desiredVolume >= activeVolume) { return; }
+			// unchanged. Both are raw volumes; ActiveVolume applies the category volume to the source.
+			if (fadeUp ? desiredVolume <= source.ActiveVolume : desiredVolume >= source.ActiveVolume) { return; }
 			
 			float addValue = sec * Time.deltaTime * (fadeUp ? 1 : -1);
 			source.ActiveVolume += addValue;
