@@ -29,6 +29,7 @@ public class MenuManager : Singleton<MenuManager>
 	private bool hoverQuit;
 	
 	private float GuiAlpha;
+	private bool fadingOut;
 	
 	// Other
 	private Camera cam;
@@ -655,11 +656,13 @@ public class MenuManager : Singleton<MenuManager>
 			iTween.ValueTo (lowPass.gameObject, iTween.Hash("from", lowPass.cutoffFrequency, "to", 22000f, "time", 0.1f, "onupdate", "LerpLowPass", "onupdatetarget", gameObject, "easetype", iTween.EaseType.linear));
 		}
 		
+		fadingOut = true;
 		while(GuiAlpha > 0)
 		{
-			GuiAlpha -= Time.deltaTime + fadeOutSpeedIncrease;
+			GuiAlpha -= Time.deltaTime * fadeOutSpeedIncrease;
 			yield return null; 
 		}
+		fadingOut = false;
 
 		// The flags clear only after the alpha reaches 0, so the menu keeps drawing while it
 		// fades.
@@ -683,9 +686,10 @@ public class MenuManager : Singleton<MenuManager>
 			
 		}
 		
-		while(GuiAlpha < 1)
+		// A fade-out that has begun ends this fade-in, so the two never hold the alpha still.
+		while(GuiAlpha < 1 && !fadingOut)
 		{
-			GuiAlpha += Time.deltaTime + fadeInSpeedIncrease;
+			GuiAlpha += Time.deltaTime * fadeInSpeedIncrease;
 			yield return null; 
 		}
 	}

@@ -56,10 +56,10 @@ public class GameTests : SceneTest
 		Tap(KeyCode.UpArrow);
 		Tap(KeyCode.Return);
 		Assert.Equal(1, Count("audio: ButtonSound plays"));
-		Assert.False(Menu.inMenu);
 		Assert.True(Menu.allowIngameMenu);
 		Assert.Equal(-6f, Camera.main.GetComponent<CameraController>().distance, 2);
 		Host.Run(3f);
+		Assert.False(Menu.inMenu);
 		Assert.Equal(-5f, Camera.main.GetComponent<CameraController>().distance);
 		Assert.DoesNotContain(Host.Drawn, i => i.kind == "Button");
 	}
@@ -98,14 +98,14 @@ public class GameTests : SceneTest
 		Assert.Equal(1000f, lowPass.cutoffFrequency);
 
 		Tap(KeyCode.Escape);
-		Host.Run(0.2f);
-		Assert.False(Menu.inGameMenu);
 		Assert.True(Camera.main.animation["MenuBlurFadeOut"].enabled);
+		Host.Run(1f);
+		Assert.False(Menu.inGameMenu);
 		Assert.Equal(22000f, lowPass.cutoffFrequency);
 
 		Tap(KeyCode.Escape);
 		Tap(KeyCode.Return);
-		Host.Run(0.2f);
+		Host.Run(1f);
 		Assert.False(Camera.main.GetComponent<BlurEffect>().enabled);
 		Assert.Equal(22000f, lowPass.cutoffFrequency);
 		Tap(KeyCode.Escape);
@@ -125,7 +125,7 @@ public class GameTests : SceneTest
 		Assert.Equal(0f, Fly.transform.position.x, 1);
 
 		Tap(KeyCode.Return);
-		Host.Step();
+		Host.Run(1f);
 		Host.Press(KeyCode.UpArrow);
 		Host.Run(1f);
 		Assert.True(Fly.GetComponent<FlyController>().playerStarted);
