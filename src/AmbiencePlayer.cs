@@ -109,19 +109,19 @@ public class AmbiencePlayer : MonoBehaviour {
 		// The overlap is normally changeOverlap, but if the current clip is shorter than that it
 		// becomes half that clip's length. For example, a 6 s clip with a 5 s overlap keeps 5, and
 		// a 4 s clip gives 2.
-		float temp = changeOverlap;
+		float overlap = changeOverlap;
 		if(activeSource != -1) {
-			float nextSourceLength = sources[activeSource].GetAverageLength();
-			if(nextSourceLength < temp)
-				temp = nextSourceLength * 0.5f;
+			float activeSourceLength = sources[activeSource].GetAverageLength();
+			if(activeSourceLength < overlap)
+				overlap = activeSourceLength * 0.5f;
 		}
 
-		sources[nextSource].FadeUpAll(temp, volume - Random.Range(-volumeRange, volumeRange), false, true);
+		sources[nextSource].FadeUpAll(overlap, volume - Random.Range(-volumeRange, volumeRange), false, true);
 		// The next switch is due one overlap before the new clip ends, so its fade-down starts
 		// while it is still playing.
-		nextChange = Time.time + sources[nextSource].GetAverageLength() - temp;
+		nextChange = Time.time + sources[nextSource].GetAverageLength() - overlap;
 		if(activeSource != -1)
-			sources[activeSource].FadeDownAll(temp, 0, true);
+			sources[activeSource].FadeDownAll(overlap, 0, true);
 
 		activeSource = nextSource;
 		switchingAudio = false;

@@ -374,7 +374,7 @@ public class AudioSourceGroup
 		private AudioSourceGroup source;
 
 		private float desiredVolume;
-		private float sec;
+		private float volumePerSecond;
 		private bool fadeUp;
 
 		public FadeVolume() {}
@@ -396,7 +396,7 @@ public class AudioSourceGroup
 			float differenceInVolume = Mathf.Abs(source.ActiveVolume - desiredVolume);
 			// Rate in volume per second. For example, a change from 0.2 to 0.8 over 2 s gives 0.3
 			// per second.
-			sec = differenceInVolume / duration;
+			volumePerSecond = differenceInVolume / duration;
 		}
 		/// <summary>
 		/// Updates the volume.
@@ -407,7 +407,7 @@ public class AudioSourceGroup
 			// unchanged. Both are raw volumes; ActiveVolume applies the category volume to the source.
 			if (fadeUp ? desiredVolume <= source.ActiveVolume : desiredVolume >= source.ActiveVolume) { return; }
 			
-			float addValue = sec * Time.deltaTime * (fadeUp ? 1 : -1);
+			float addValue = volumePerSecond * Time.deltaTime * (fadeUp ? 1 : -1);
 			source.ActiveVolume += addValue;
 		}
 		/// <summary>

@@ -44,13 +44,13 @@ public class LightShaft : MonoBehaviour
 		if (lookAtDistance <= 2f) {
 			color.a = 0;
 		} else {		
-			color.a = FaceFace(150);
+			color.a = ByteToAlpha(150);
 		}
 		
 		renderer.material.color = color;
 	}
 	
-	private float FaceFace (float input) {
+	private float ByteToAlpha (float input) {
 		return MathUtils.ConvertRange(0f, 255f, 0f, 1f, input);
 	}
 }

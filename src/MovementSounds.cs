@@ -43,7 +43,7 @@ public class MovementSounds : MonoBehaviour {
 	}
 
   private IEnumerator CoroutineFadeControl () {
-    float timeChange = 0.01f;
+    float volumeChange = 0.01f;
     bool volumeChanged = false;
 
     while(true) {
@@ -63,19 +63,19 @@ public class MovementSounds : MonoBehaviour {
           volumeChanged = true;
           if(group.ActiveVolume > desiredVolume) {
             if(group.ActiveVolume - 0.2f > desiredVolume) {
-              timeChange = fastVolumeChange;
+              volumeChange = fastVolumeChange;
             } else {
-              timeChange = slowVolumeChange;
+              volumeChange = slowVolumeChange;
             }
-            group.ActiveVolume = Mathf.Max(group.ActiveVolume - timeChange, desiredVolume);
+            group.ActiveVolume = Mathf.Max(group.ActiveVolume - volumeChange, desiredVolume);
             group.source.Volume(group.audioType, group.ActiveVolume);
           } else if(group.ActiveVolume < desiredVolume)  {
             if(group.ActiveVolume + 0.2f < desiredVolume) {
-              timeChange = fastVolumeChange;
+              volumeChange = fastVolumeChange;
             } else {
-              timeChange = slowVolumeChange;
+              volumeChange = slowVolumeChange;
             }
-            group.ActiveVolume = Mathf.Min(group.ActiveVolume + timeChange, desiredVolume);
+            group.ActiveVolume = Mathf.Min(group.ActiveVolume + volumeChange, desiredVolume);
             group.source.Volume(group.audioType, group.ActiveVolume);
           }
         }

@@ -60,8 +60,8 @@ public class NewbZone_audio : MonoBehaviour {
     
     // The rate is fixed when the fade starts, so the cutoff falls to about 1000 Hz over
     // fadeDownTime. For example, starting at 14000 Hz with 13 s gives 1000 Hz per second.
-    float desiredValue = audioFilter01.cutoffFrequency - 1000f;
-    float rate = desiredValue/fadeDownTime;
+    float cutoffChange = audioFilter01.cutoffFrequency - 1000f;
+    float rate = cutoffChange/fadeDownTime;
 
     // Both filters are kept at the same cutoff.
     while(audioFilter01.cutoffFrequency >= 1000) {
@@ -74,8 +74,8 @@ public class NewbZone_audio : MonoBehaviour {
   private IEnumerator FadeUp () {
     // This rises back toward 6000 Hz over fadeUpTime. The loop stops once the cutoff passes 6000,
     // so it can finish slightly above that value.
-    float desiredValue = 6000f - audioFilter01.cutoffFrequency;
-    float rate = desiredValue/fadeUpTime;
+    float cutoffChange = 6000f - audioFilter01.cutoffFrequency;
+    float rate = cutoffChange/fadeUpTime;
 
     while(audioFilter01.cutoffFrequency <= 6000) {
       audioFilter01.cutoffFrequency += rate * Time.deltaTime;

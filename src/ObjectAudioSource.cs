@@ -32,7 +32,7 @@ public class ObjectAudioSource {
 	/// does not scale with frame time.
 	/// </summary>
 	public IEnumerator CoroutineFadeControl () {
-		float timeChange = 0.01f;
+		float volumeChange = 0.01f;
 		while(true) {
 			// The target is taken again every frame, so changes to the effect volume setting are
 			// followed.
@@ -41,21 +41,21 @@ public class ObjectAudioSource {
 			if(source != null && !MathUtils.ApproximatelyEqual(modDesiredVolume, source.volume, 0.01f)) {
 				if(source.volume > modDesiredVolume) {
 					if(source.volume - 0.2f > modDesiredVolume) {
-						timeChange = fastVolumeChange;
+						volumeChange = fastVolumeChange;
 					} else {
-						timeChange = slowVolumeChange;
+						volumeChange = slowVolumeChange;
 					}
 					
-					source.volume = source.volume - timeChange;
+					source.volume = source.volume - volumeChange;
 				} else if(source.volume < modDesiredVolume) {
 				
 					if(source.volume + 0.2f < modDesiredVolume) {
-						timeChange = fastVolumeChange;
+						volumeChange = fastVolumeChange;
 					} else {
-						timeChange = slowVolumeChange;
+						volumeChange = slowVolumeChange;
 					}
 					
-					source.volume = source.volume + timeChange;
+					source.volume = source.volume + volumeChange;
 				}
 			}
 			yield return null;

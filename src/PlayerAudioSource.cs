@@ -11,7 +11,7 @@ using System;
 public class PlayerAudioSource : MonoBehaviour
 {
 	/// <summary>
-	/// Every instance registers here in Awake and is never removed in the code shown.
+	/// Every instance registers here in Awake and is never removed.
 	/// </summary>
 	public static List<PlayerAudioSource> sources = new List<PlayerAudioSource>();
 	/// <summary>
@@ -535,9 +535,9 @@ public class PlayerAudioSource : MonoBehaviour
 			// A target of 0 means "use a default". It becomes the current active volume if that is
 			// non-zero, otherwise 1. The chosen value then stays fixed for the remaining groups.
 			bool doesDesiredVolumeEqZero = MathUtils.ApproximatelyEqual(desiredVolume, 0, 0.00001f);
-			bool doesActiveVolumeNotEqZero = MathUtils.ApproximatelyEqual(groups[i].ActiveVolume, 0, 0.00001f);
+			bool doesActiveVolumeEqZero = MathUtils.ApproximatelyEqual(groups[i].ActiveVolume, 0, 0.00001f);
 
-			if (doesDesiredVolumeEqZero && !doesActiveVolumeNotEqZero)
+			if (doesDesiredVolumeEqZero && !doesActiveVolumeEqZero)
 			{
 				desiredVolume = groups[i].ActiveVolume;
 			}
