@@ -84,7 +84,7 @@ public class CustomAudioReverbPreset
 public class AudioVisualizerChannel
 {
     public bool isActive;
-    public float[] data = new float[1024];
+    public float[] data = new float[AudioVisualizerGraph.MAX_HISTORY];
 
     /// <summary>
     /// Shifts the history one slot toward the end and drops data[1023], so data[0] always holds the
@@ -92,7 +92,7 @@ public class AudioVisualizerChannel
     /// </summary>
     public void Feed(float val)
     {
-		for (int i = 1023; i >= 1; i--)
+		for (int i = AudioVisualizerGraph.MAX_HISTORY - 1; i >= 1; i--)
             data[i] = data[i - 1];
         data[0] = val;
     }
