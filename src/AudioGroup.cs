@@ -98,8 +98,7 @@ public class AudioGroupMaster {
 	}
 
 	public AudioGroupType Find(string typeName) {
-		AudioGroupType result = types.Find(t => t.name.ToLower() == typeName.ToLower());
-		return result;
+		return types.Find(t => t.name.ToLower() == typeName.ToLower());
 	}
 
 	public AudioGroupType Id(int id) {
@@ -171,9 +170,8 @@ public class AudioGroupType {
 		return groups[0];
 	}
 
-	public AudioClipGroup Find(string typeName) {
-		AudioClipGroup result = groups.Find(t => t.name.ToLower() == typeName.ToLower());
-		return result;
+	public AudioClipGroup Find(string groupName) {
+		return groups.Find(g => g.name.ToLower() == groupName.ToLower());
 	}
 
 	public AudioClipGroup Id(int id) {
